@@ -1,0 +1,104 @@
+using TorvoLin.Exceptions.ftp;
+using TorvoLin.Lib;
+using TorvoLin.Services;
+using FluentFTP;
+
+namespace TorvoLin.Factory.OriginProcessor;
+
+public class FtpFileOriginProcessor : OriginProcessor
+{
+    /// <summary>
+    /// Throws ConfigurationFtpException when any FTP setting is missing. The port falls back to 21
+    /// when it does not parse. Returns "" when the download fails.
+    /// </summary>
+    public override string GetContent(string path)
+    {
+        // Get Path
+        var endPath = GetPathWithString(path);
+        var content = "";
+
+
+        // Connect to server FTP
+        if (FtpConfigService.SomethingMissing())
+        {
+            throw new ConfigurationFtpException();
+        }
+        var host = FtpConfigService.GetFtpHost() ?? throw new ConfigurationFtpException();
+        var username = FtpConfigService.GetFtpUsername() ?? throw new ConfigurationFtpException();
+        var password = FtpConfigService.GetFtpPassword() ?? throw new ConfigurationFtpException();
+        // Only the path part of the URL is used. The host in the URL is ignored in favour of the
+        // configured host.
+        var port = int.TryParse(FtpConfigService.GetFtpPort(), out var parsedPort) ? parsedPort : 21;
+
+        using var ftpClient = new FtpClient(host, username, password, port);
+        // Auto tries FTPS first and falls back to plain FTP when the server refuses TLS.
+        ftpClient.Config.EncryptionMode = FtpEncryptionMode.Auto;
+        
+       
+        
+        ftpClient.Connect();
+
+        // Download the file
+        
+        var tempPath = FileUtil.GetTempPath();
+        var tempFileName = GetFilenameWithUri(path);
+
+        // GetTempPath ends with a separator, so plain concatenation gives a valid path.
+        string localFilePath = tempPath + tempFileName;
+
+        // Resume appends to a leftover temp file with the same name, so an older, different file
+        // of that name would corrupt the content.
+        var status = ftpClient.DownloadFile(localFilePath, endPath, FtpLocalExists.Resume, FtpVerify.None);
+
+        if (status == FtpStatus.Success)
+        {
+            // Read the content of the file
+            
+            content = FileUtil.GetAllText(localFilePath);
+        
+        }
+
+        return content;
+    }
+    
+    static string GetPathWithString(string url)
+    {
+        try
+        {
+            // Trouver l'index de '://' dans l'URL
+            int index = url.IndexOf("://");
+            if (index == -1)
+            {
+                return "URL invalide";
+            }
+
+            // Trouver l'index du premier '/' après 'host:port'
+            int startPathIndex = index + 3;
+            int firstSlashIndex = url.IndexOf('/', startPathIndex);
+            if (firstSlashIndex == -1)
+            {
+                return "/";
+            }
+
+            // Extraire la chaîne après le premier '/'
+            return url.Substring(firstSlashIndex, url.Length - firstSlashIndex);
+        }
+        catch (Exception ex)
+        {
+            return "Erreur lors du traitement de l'URL";
+        }
+    }
+    
+    static string GetFilenameWithUri(string url)
+    {
+        try
+        {
+            Uri uri = new Uri(url);
+            return Path.GetFileName(uri.LocalPath);
+        }
+        catch (UriFormatException)
+        {
+            return "URL invalide";
+        }
+    }
+}
