@@ -1,5 +1,3 @@
-using TorvoLin.Controleur.Model;
-using TorvoLin.Controleur.Model.Ticket;
 using TorvoLin.Datas;
 using TorvoLin.Entities;
 using TorvoLin.Exceptions;

@@ -1,5 +1,3 @@
-using TorvoLin.Controleur.Model;
-using TorvoLin.Controleur.Model.Ticket;
 using Microsoft.VisualBasic;
 using System.Collections.Generic;
 using System.Text.Json;

@@ -34,7 +34,7 @@ namespace TorvoLin.Repositories
                 {
                     // OLE DB parameters are positional: they bind to the "?" placeholders in the
                     // order they appear in the collection, not by name.
-                    dbCommand.Parameters.AddRange([.. parameters]);
+                    dbCommand.Parameters.AddRange(parameters.ToArray());
                     dbCommand.Prepare();
                 }
                 rowCount = dbCommand.ExecuteNonQuery();
@@ -46,7 +46,7 @@ namespace TorvoLin.Repositories
                 using OleDbCommand dbCommand2 = new(query, notransactionCon);
                 if (parameters != null)
                 {
-                    dbCommand2.Parameters.AddRange([.. parameters]);
+                    dbCommand2.Parameters.AddRange(parameters.ToArray());
                     dbCommand2.Prepare();
                 }
                 rowCount = dbCommand2.ExecuteNonQuery();
@@ -75,7 +75,7 @@ namespace TorvoLin.Repositories
                 using OleDbCommand dbCommand = new(query, dbConnection, dbTransaction);
                 if (parameters != null)
                 {
-                    dbCommand.Parameters.AddRange([.. parameters]);
+                    dbCommand.Parameters.AddRange(parameters.ToArray());
                     dbCommand.Prepare();
                 }
 
@@ -90,7 +90,7 @@ namespace TorvoLin.Repositories
                 using OleDbCommand dbCommand2 = new(query, notransactionCon);
                 if (parameters != null)
                 {
-                    dbCommand2.Parameters.AddRange([.. parameters]);
+                    dbCommand2.Parameters.AddRange(parameters.ToArray());
                     dbCommand2.Prepare();
                 }
 
@@ -112,7 +112,7 @@ namespace TorvoLin.Repositories
                 using OleDbCommand dbCommand = new(query, dbConnection, dbTransaction);
                 if (parameters != null)
                 {
-                    dbCommand.Parameters.AddRange([.. parameters]);
+                    dbCommand.Parameters.AddRange(parameters.ToArray());
                     dbCommand.Prepare();
                 }
 
@@ -141,7 +141,7 @@ namespace TorvoLin.Repositories
                 dbCommand2.CommandText = query;
                 if (parameters != null)
                 {
-                    dbCommand2.Parameters.AddRange([.. parameters]);
+                    dbCommand2.Parameters.AddRange(parameters.ToArray());
                     dbCommand2.Prepare();
                 }
 

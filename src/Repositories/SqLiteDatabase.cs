@@ -77,7 +77,7 @@ namespace TorvoLin.Repositories
                 using SQLiteCommand cmd = new(query, dbConnection, dbTransaction);
                 if (parameters != null)
                 {
-                    cmd.Parameters.AddRange([.. parameters]);
+                    cmd.Parameters.AddRange(parameters.ToArray());
                     cmd.Prepare();
                 }
                 rowCount = cmd.ExecuteNonQuery();
@@ -91,12 +91,50 @@ namespace TorvoLin.Repositories
                 // paths.
                 if (parameters != null)
                 {
-                    cmd.Parameters.AddRange([.. parameters]);
+                    cmd.Parameters.AddRange(parameters.ToArray());
                 }
                 rowCount = cmd.ExecuteNonQuery();
             }
 
             return rowCount;
+        }
+
+        public object ExecuteScalar(string query, IDbDataParameter parameter)
+        {
+            return ExecuteScalar(query, [parameter]);
+        }
+
+        public object ExecuteScalar(string query, ICollection<IDbDataParameter> parameters = null)
+        {
+            object obj = null;
+            if (dbTransaction != null)
+            {
+                if (dbConnection == null)
+                {
+                    throw new ConnexionNonExistanteException();
+                }
+                using SQLiteCommand cmd = new(query, dbConnection, dbTransaction);
+                if (parameters != null)
+                {
+                    cmd.Parameters.AddRange(parameters.ToArray());
+                    cmd.Prepare();
+                }
+                obj = cmd.ExecuteScalar();
+            }
+            else
+            {
+                using SQLiteConnection transactionLessConnection = new("Data Source=" + connectionString + ";Version=3;");
+                transactionLessConnection.Open();
+                using SQLiteCommand cmd = new(query, transactionLessConnection);
+                if (parameters != null)
+                {
+                    cmd.Parameters.AddRange(parameters.ToArray());
+                    cmd.Prepare();
+                }
+                obj = cmd.ExecuteScalar();
+            }
+
+            return obj;
         }
 
         public IList<IDictionary<string, object>> ExecuteQuery(string query, ICollection<IDbDataParameter> parameters = null)
@@ -111,7 +149,7 @@ namespace TorvoLin.Repositories
                 using SQLiteCommand cmd = new(query, dbConnection, dbTransaction);
                 if (parameters != null)
                 {
-                    cmd.Parameters.AddRange([.. parameters]);
+                    cmd.Parameters.AddRange(parameters.ToArray());
                     cmd.Prepare();
                 }
                 var sqLiteDataReader = cmd.ExecuteReader();
@@ -138,7 +176,7 @@ namespace TorvoLin.Repositories
                 cmd.CommandText = query;
                 if (parameters != null)
                 {
-                    cmd.Parameters.AddRange([.. parameters]);
+                    cmd.Parameters.AddRange(parameters.ToArray());
                     cmd.Prepare();
                 }
                 var sqLiteDataReader = cmd.ExecuteReader();

@@ -385,7 +385,7 @@ public class GPDatabaseService {
         // step finds rows by the order number that the earlier steps leave in place, so reordering
         // them breaks the lookups.
         if (!CustomerCommandExist(numCommandeClient)) throw new CommandeClientInexistanteException("Commande client " + numCommandeClient + " non existante");
-        string numPieceInt = CreerNumPiece(Properties.Settings.Default.NumPoste, TypePiece.IN);
+        string numPieceInt = CreerNumPiece(Settings.Default.NumPoste, TypePiece.IN);
         // The archive number is the order number with "AR" in front, for example "AR" + "CC…"
         // gives "ARCC…". The later UPDATEs move lines and financing onto this same string.
         string numPieceIntArchive = "AR" + numCommandeClient;
@@ -515,7 +515,7 @@ public class GPDatabaseService {
         // are copied from 2 in IdLigne order. Stock is adjusted per copied line, and finally the
         // IN lines move to the archive.
         if (!InterventionExist(numInterventionPiece)) throw new InterventionInexistanteException("Intervention " + numInterventionPiece + " non existante");
-        string numPieceFa = CreerNumPiece(Properties.Settings.Default.NumPoste, TypePiece.FA);
+        string numPieceFa = CreerNumPiece(Settings.Default.NumPoste, TypePiece.FA);
 
         var customerInfos = this._pieceVentePiedRepository.GetCodeClientAndNomClientByNumPiece(numInterventionPiece) ?? throw new NoLinesResultException("Aucune pièce numéro: " + numInterventionPiece);
         if (!int.TryParse(customerInfos["CodeClient"]?.ToString(), out int idClient)) throw new FormatException("Impossible de convertir le code client de l'intervention");

@@ -1,4 +1,3 @@
-using TorvoLin.Exceptions.ApiConfig;
 using TorvoLin.Lib;
 
 namespace TorvoLin.Services;
@@ -10,7 +9,7 @@ public static class PathLoader
 {
     public static string GetSyncDataDbPath()
     {
-        return Properties.Settings.Default.SyncDb;
+        return Settings.Default.SyncDb;
     }
 
     /// <summary>

@@ -2,6 +2,7 @@ using TorvoLin.Exceptions.ftp;
 using TorvoLin.Lib;
 using TorvoLin.Services;
 using FluentFTP;
+using System.IO;
 
 namespace TorvoLin.Factory.OriginProcessor;
 
