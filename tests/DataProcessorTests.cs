@@ -84,8 +84,8 @@ public class DataProcessorTests
             [commande.ligne[1].codearticle, commande.ligne[1].libelle, commande.ligne[1].quantite, commande.ligne[1].totalht, commande.ligne[1].montanttva]);
 
         Intervention intervention = client.intervention!;
-        Assert.Equal(["installation", "AM", "20/03/2026 08:30:00"],
-            [intervention.nomtypeintervention, intervention.creneau, intervention.dateintervention]);
+        Assert.Equal(["Bernard", "installation", "AM", "20/03/2026 08:30:00"],
+            [intervention.nomposeur, intervention.nomtypeintervention, intervention.creneau, intervention.dateintervention]);
 
         Assert.Equal("Petit", data.client[1].nom);
     }

@@ -269,8 +269,6 @@ public class ArchiveController(string idCommande) : ActionController(idCommande)
                 }
                 catch (Exception ex)
                 {
-                    // This detailed log is built but never written; only Logger.Error(ex) is
-                    // logged.
                     StringBuilder exceptionLog = new StringBuilder();
                     exceptionLog.AppendLine();
                     exceptionLog.Append("Stacktrace Exception : ");
@@ -292,7 +290,7 @@ public class ArchiveController(string idCommande) : ActionController(idCommande)
                     exceptionLog.Append(log);
                     exceptionLog.AppendLine();
                     exceptionLog.Append("Fin Log Exception");
-                    Logger.Error(ex);
+                    Logger.Error(ex, exceptionLog.ToString());
                     // Null when GP was never opened or already committed, so only a pending GP
                     // transaction is rolled back.
                     gPDatabase?.RollbackTransaction();

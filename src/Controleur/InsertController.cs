@@ -132,8 +132,7 @@ namespace TorvoLin.Controleur
                                 {
                                     //Chercher un commercial
                                     commercialEntity = BeginCreationEntity(syncService, gpDatabaseService, cl.commercial, societe.ID);
-                                    // A seller chosen in the dialog is not added to the sync store
-                                    // here, so the same name is asked again on the next import.
+                                    if (commercialEntity != null) syncService.Vendeurs?.Add(commercialEntity);
                                     seller_id_gpcom = commercialEntity?.Id_GPCom ?? 0;
                                 }
                                 else if (commercialEntity.Redirection)
@@ -156,6 +155,7 @@ namespace TorvoLin.Controleur
                             }
 
                             gpDatabaseService = new GPDatabaseService(societe.GPAccess);
+                            gpDatabaseService.BeginTransaction();
 
                             // Zero means either no seller name was sent, the dialog was cancelled,
                             // or the seller was redirected.

@@ -164,6 +164,7 @@ namespace TorvoLin.Datas
     [XmlRoot(ElementName = "intervention")]
     public class Intervention
     {
+        [JsonProperty("nom-poseur")]
         [XmlElement(ElementName = "nom-poseur")]
         public string? nomposeur { get; set; }
         [JsonProperty("nom-type-intervention")]
