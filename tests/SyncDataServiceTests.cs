@@ -61,18 +61,18 @@ public class SyncDataServiceTests : IDisposable
     {
         using (SyncDataService sync = SyncDataService.CreateSqlite(path))
         {
-            sync.Database.BeginTransaction();
-            sync.SecteursPieces.Add(new SecteurPieceEntity { SocieteId = 1, ValOrigine = "POMPE01", ValCorrespondance = 3 });
-            sync.Vendeurs.Add(new VendeurEntity { SocieteId = 1, Nom_Zenremex = "Martin", Id_GPCom = 5 });
-            sync.Techniciens.Add(new TechnicienEntity { SocieteId = 1, Nom_Zenremex = "Bernard", Id_Gp = 9 });
-            sync.SaveChanges();
-            sync.Database.CommitTransaction();
+            void Ajouter(string codeArticle, string vendeur, string technicien)
+            {
+                sync.Database.BeginTransaction();
+                sync.SecteursPieces.Add(new SecteurPieceEntity { SocieteId = 1, ValOrigine = codeArticle, ValCorrespondance = 3 });
+                sync.Vendeurs.Add(new VendeurEntity { SocieteId = 1, Nom_Zenremex = vendeur, Id_GPCom = 5 });
+                sync.Techniciens.Add(new TechnicienEntity { SocieteId = 1, Nom_Zenremex = technicien, Id_Gp = 9 });
+                sync.SaveChanges();
+            }
 
-            sync.Database.BeginTransaction();
-            sync.SecteursPieces.Add(new SecteurPieceEntity { SocieteId = 1, ValOrigine = "POSE", ValCorrespondance = 4 });
-            sync.Vendeurs.Add(new VendeurEntity { SocieteId = 1, Nom_Zenremex = "Durand", Id_GPCom = 6 });
-            sync.Techniciens.Add(new TechnicienEntity { SocieteId = 1, Nom_Zenremex = "Petit", Id_Gp = 10 });
-            sync.SaveChanges();
+            Ajouter("POMPE01", "Martin", "Bernard");
+            sync.Database.CommitTransaction();
+            Ajouter("POSE", "Durand", "Petit");
             sync.Database.RollbackTransaction();
         }
 
