@@ -165,5 +165,9 @@ public partial class App : Application
 
     private void OnDispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
     {
+        LogManager.GetCurrentClassLogger().Error(e.Exception, e.Exception.Message);
+        MessageBox.Show(e.Exception.Message, "Erreur", MessageBoxButton.OK, MessageBoxImage.Error);
+        e.Handled = true;
+        Shutdown();
     }
 }

@@ -1,3 +1,4 @@
+using System.Windows;
 using TorvoLin.Controleur;
 
 namespace TorvoLin.ViewModels
@@ -13,7 +14,9 @@ namespace TorvoLin.ViewModels
         /// </summary>
         public void StartProcess()
         {
-            AppController.GetApp().GetActionController().DoAction();
+            var results = AppController.GetApp().GetActionController().DoAction();
+            MessageBox.Show(string.Join(Environment.NewLine, results.Select(r => r.ActionName + " : " + r.Message)), "Résultat",
+                MessageBoxButton.OK, results.All(r => r.IsSuccess) ? MessageBoxImage.Information : MessageBoxImage.Error);
         }
     }
 }
