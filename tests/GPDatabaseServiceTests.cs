@@ -72,7 +72,7 @@ public class GPDatabaseServiceTests : IDisposable
         gp.CreerUneLigne(2, numPiece, "Art", "POSE", 2, "Pose", 50m, 100m, 100m,
             gp.GetIdCatComptableByTaux(10m), 10m, 10m, 110m, 100m, 0m, 1, 1);
         gp.CreerCommandeClient(numPiece, 5, client, "", "DURAND ELISE", "3 rue des Lilas", "69003", "Lyon", "France",
-            "DURAND", "5 RUE DU PORT", "69002", "LYON", "FRANCE", new DateTime(2026, 3, 12, 10, 15, 0),
+            "DURAND", "5 RUE DU PORT", null, "LYON", "FRANCE", new DateTime(2026, 3, 12, 10, 15, 0),
             1100m, 1100m, 210m, 1310m, 0m, "", DateTime.Now, DateTime.Now, gp.GetCodeJourn() ?? "",
             gp.GetCodeComptableClient(client) ?? "", 500m, adresse, 19.09m, 0,
             new Financement { NomBanque = "Credit Sud", Credit = "1000.00", NombreMois = "24", Mensualite = "45.50", Acompte = "200.00" });
@@ -88,8 +88,8 @@ public class GPDatabaseServiceTests : IDisposable
         Assert.Equal(["411DURAND1", "DURAND ELISE", "411000"], Row($"SELECT CodeComptable, Nom, Collectif FROM TClient WHERE CodeClient = {client}"));
         Assert.Equal([(long)client, "5 RUE DU PORT"], Row($"SELECT CodeClient, Adresse FROM TClientAdresse WHERE IdClientAdresse = {adresse}"));
         Assert.Matches($"^CC{DateTime.Now:yyMM}03000042$", numPiece);
-        Assert.Equal(["CC", "Commande client", (long)client, 1L, 1100.0, 1100.0, 210.0, 1310.0, 1110.0, 1L, (long)adresse, "411DURAND1"],
-            Row($"SELECT TypePiece, Type, CodeClient, IdDepot, BrutHtE, NetHtE, TotTvaE, NetTTCE, SoldePiece, IdCatCompta1, IdClientAdresse, CompteClient FROM TPieceVentePied WHERE NumPiece = '{numPiece}'"));
+        Assert.Equal(["CC", "Commande client", (long)client, 1L, 1100.0, 1100.0, 210.0, 1310.0, 1110.0, 1L, (long)adresse, "411DURAND1", "69003", null],
+            Row($"SELECT TypePiece, Type, CodeClient, IdDepot, BrutHtE, NetHtE, TotTvaE, NetTTCE, SoldePiece, IdCatCompta1, IdClientAdresse, CompteClient, Code, CodeLiv FROM TPieceVentePied WHERE NumPiece = '{numPiece}'"));
         Assert.Equal(["POMPE01", 1.0, 1L, "POSE", 2.0, 2L], Row($"SELECT a.CodeArticle, a.Quant, a.CatComptable, b.CodeArticle, b.Quant, b.CatComptable FROM TPieceVenteLigne a, TPieceVenteLigne b WHERE a.NumPiece = '{numPiece}' AND a.IdLigne = 1 AND b.NumPiece = a.NumPiece AND b.IdLigne = 2"));
         Assert.Equal(2L, Count($"SELECT COUNT(*) FROM TPieceVenteLigne WHERE NumPiece = '{numPiece}'"));
         Assert.Equal([2L, 1L, "Credit Sud", 1000.0, "24", "45.50/MOIS", 200.0], Row($"SELECT IdTypeEtat, Financement, FinancePar, MontantFin, Duree, [Note], Acompte FROM TPieceFinancement WHERE NumPiece = '{numPiece}'"));

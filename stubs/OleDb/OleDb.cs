@@ -2,7 +2,7 @@
 // Microsoft.Data.Sqlite: the connection string's Data Source is opened as a SQLite file, and the SQL
 // written for Access is run as Access runs it:
 // - parameters bind by position, one per distinct @name in order of first use and one per "?";
-//   extra values are ignored and a null value is DBNull;
+//   extra values are ignored, and a null value counts as not given, as with the Access provider;
 // - SELECT TOP n, "&" to join strings, "..." string literals, LCase(), and LIKE with %, _ and
 //   [0-9]-style sets, ignoring case;
 // - a BOOLEAN column reads back as bool and a DATETIME column as DateTime, as Yes/No and date
@@ -152,7 +152,7 @@ public sealed class OleDbCommand : IDisposable
         Match top = Top.Match(sql);
         if (top.Success)
             sql = "SELECT " + sql[top.Length..].TrimEnd().TrimEnd(';') + " LIMIT " + top.Groups[1].Value;
-        if (Parameters.Count < parameterCount)
+        if (Parameters.Count < parameterCount || Enumerable.Range(0, parameterCount).Any(i => Parameters[i].Value == null))
             throw new InvalidOperationException("No value given for one or more required parameters.");
 
         command = connection.Sqlite.CreateCommand();
@@ -257,9 +257,8 @@ public sealed class OleDbParameter : IDbDataParameter
     public string SourceColumn { get; [param: AllowNull] set; } = string.Empty;
     public DataRowVersion SourceVersion { get; set; } = DataRowVersion.Current;
 
-    internal object SqliteValue => Value switch
+    internal object? SqliteValue => Value switch
     {
-        null => DBNull.Value,
         DateTime date when type == OleDbType.DBDate => date.Date,
         decimal number => (double)number,
         _ => Value
