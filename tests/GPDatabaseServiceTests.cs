@@ -153,6 +153,12 @@ public class GPDatabaseServiceTests : IDisposable
     }
 
     [Fact]
+    public void UnTechnicienInconnuNeDonneAucunDepot()
+    {
+        Assert.Throws<FormatException>(() => gp.GetIDDepotFromVendeur(-1));
+    }
+
+    [Fact]
     public void UnClientEcritPuisAnnuleNeLaissePasDeLigne()
     {
         gp.BeginTransaction();

@@ -40,7 +40,7 @@ public class SyncDataServiceTests : IDisposable
         Execute("""
             INSERT INTO Client (SocieteId, GPComId, ZenremexId) VALUES (1, 42, 101);
             INSERT INTO Vendeur (SocieteId, Nom_Zenremex, Id_GPCom, Redirection, RedirectionSocieteId) VALUES (1, 'Martin', 5, 1, 2);
-            INSERT INTO Technicien (SocieteId, Nom_Zenremex, Id_Gp) VALUES (1, 'Bernard', 9);
+            INSERT INTO Technicien (SocieteId, Nom_Zenremex, Id_Gp) VALUES (2, 'Bernard', 4), (1, 'Bernard', 9);
             INSERT INTO Secteur (SocieteId, CodeArticle, IdSecteur) VALUES (1, 'POMPE01', 3);
             """);
         using SyncDataService sync = SyncDataService.CreateSqlite(path);
@@ -52,7 +52,7 @@ public class SyncDataServiceTests : IDisposable
         VendeurEntity vendeur = sync.Vendeurs.First(e => e.Nom_Zenremex != null && e.Nom_Zenremex == "Martin" && e.SocieteId == societe.ID);
         Assert.True(vendeur.Redirection);
         Assert.Equal("Societe Nord", sync.Societes.FirstOrDefault(e => e.ID == vendeur.RedirectionSocieteId)?.Nom);
-        Assert.Equal(9, sync.Techniciens.FirstOrDefault(e => e.Nom_Zenremex == "Bernard")?.Id_Gp);
+        Assert.Equal(9, sync.Techniciens.FirstOrDefault(e => e.Nom_Zenremex == "Bernard" && e.SocieteId == societe.ID)?.Id_Gp);
         Assert.Equal(3, sync.SecteursPieces.FirstOrDefault(e => e.ValOrigine == "POMPE01" && e.SocieteId == societe.ID)?.ValCorrespondance);
     }
 

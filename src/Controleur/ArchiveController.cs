@@ -96,9 +96,11 @@ public class ArchiveController(string idCommande) : ActionController(idCommande)
                         gPDatabase = new GPDatabaseService(gpSociete.GPAccess);
                         bool resFind = false;
                         string cmdReceived = "";
-                        // A false return is ignored on this first ask, so cancelling the first
-                        // dialog still enters the loop and shows the second message.
-                        AskUserForCmdNumber("Nous ne trouvons pas le client pour cette demande de facturation.\r\nMerci d'indiquer le numéro de pièce afin de continuer.", gPDatabase, out resFind, out cmdReceived);
+                        // Cancelling this first dialog stops the process, as in the loop below.
+                        if (!AskUserForCmdNumber("Nous ne trouvons pas le client pour cette demande de facturation.\r\nMerci d'indiquer le numéro de pièce afin de continuer.", gPDatabase, out resFind, out cmdReceived))
+                        {
+                            throw new UserStoppedProcessException("L'utilisateur n'a pas souhaité continuer le processus de facturation à partir de la demande du numéro de commande.");
+                        }
                         // Loops until a piece number exists in GP; an empty or unknown entry
                         // confirmed with OK asks again, only a false dialog result stops the
                         // process.
@@ -138,7 +140,7 @@ public class ArchiveController(string idCommande) : ActionController(idCommande)
                     }
                     else
                     {
-                        TechnicienEntity? techEmp = databaseService.Techniciens?.FirstOrDefault(e => e.Nom_Zenremex == poseur);
+                        TechnicienEntity? techEmp = databaseService.Techniciens?.FirstOrDefault(e => e.Nom_Zenremex == poseur && e.SocieteId == gpSociete.ID);
                         // Le poseur n'est pas trouvé dans le database des techniciens
                         // Donc on créé un mapping de la bdd GP pour demander un choix à l'utilisateur
                         // En lui indiquant quel nom a été envoyé depuis le ZENREMEX
@@ -155,8 +157,8 @@ public class ArchiveController(string idCommande) : ActionController(idCommande)
                     // un technicien, il est donc nécessaire de le demander
                     if (technicien_id == -1)
                     {
-                        // Mandatory selection; if the dialog still returns without true,
-                        // technicien_id stays -1 and is passed on to the GP calls as is.
+                        // Mandatory selection; a dialog that still returns without true stops
+                        // the process for this client.
                         var selectTechnicien = new Selection("Sélection d'un technicien", poseur == null ? "Merci de sélectionner un technicien pour la création de l'intervention" : "Merci de sélectionner un technicien issue de GPCom correspondant à celui-ci : " + poseur, techniciensMapping)
                         {
                             IsMandatory = true
@@ -169,6 +171,10 @@ public class ArchiveController(string idCommande) : ActionController(idCommande)
                             {
                                 databaseService.Techniciens?.Add(new TechnicienEntity { Id_Gp = technicien_id, Nom_Zenremex = poseur, SocieteId = societe_id, Societe = gpSociete });
                             }
+                        }
+                        else
+                        {
+                            throw new UserStoppedProcessException("L'utilisateur n'a pas sélectionné de technicien pour la création de l'intervention.");
                         }
                     }
                     log.Append("Id Technicien : ");

@@ -1108,8 +1108,8 @@ public class GPDatabaseService {
     /// <param name="idTechnicien">Identifiant du technicien</param>
     /// <returns>Identifiant du dépot du technicien souhaité</returns>
     public int GetIDDepotFromVendeur(int idTechnicien) {
-        // If the query throws, ret keeps 1. If the value does not parse, TryParse sets ret to 0,
-        // and the FormatException is swallowed, so the method returns 0.
+        // An unknown technician, one with no depot, or a failing query throws, so no document is
+        // written to a wrong depot.
         int ret = 1;
         try {
             if (!int.TryParse(this._database.ExecuteScalar("SELECT idDepot FROM TVendeur WHERE CodeVendeur = @code", [
@@ -1119,6 +1119,7 @@ public class GPDatabaseService {
             }
         }
         catch (Exception) {
+            throw;
         }
         return ret;
     }
