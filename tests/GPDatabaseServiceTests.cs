@@ -129,7 +129,7 @@ public class GPDatabaseServiceTests : IDisposable
         Assert.Equal([$"AR{numCommande}", 9L], Row("SELECT NumPiece, idPoseur FROM TPieceFinancement"));
 
         Assert.Equal([9.0, 10.0, 0.0, 4.0], Row("SELECT Stock, StockTheo, CdeClient, QuantStock FROM TArticle, TStockDepot WHERE TArticle.CodeArticle = 'POMPE01' AND TStockDepot.CodeArticle = 'POMPE01'"));
-        Assert.Equal([2L, (long)client, "FA", numIntervention, 5.0, -1.0, 4.0, -600.0], Row("SELECT IdDepot, IdTiers, CodeMvt, NumPiece, StockAvMvt, QuantMvt, StockApresMvt, ValeurMvtEuro FROM TMouvStock WHERE CodeArticle = 'POMPE01'"));
+        Assert.Equal([2L, (long)client, "FA", numFacture, 5.0, -1.0, 4.0, -600.0], Row("SELECT IdDepot, IdTiers, CodeMvt, NumPiece, StockAvMvt, QuantMvt, StockApresMvt, ValeurMvtEuro FROM TMouvStock WHERE CodeArticle = 'POMPE01'"));
         Assert.Equal([2L, 4L, "Pompes a chaleur", "Garantie constructeur", (long)client, "Pompe a chaleur", "Puissance", "12 kW"],
             Row("SELECT IdContrat, IdFamille, Famille, Intitule, CodeClient, Designation, Param1, Val1 FROM TClientMateriel WHERE CodeArticle = 'POMPE01'"));
         Assert.Equal([8L, 13L], Row("SELECT DernNumIN, DernNumFA FROM TParam"));

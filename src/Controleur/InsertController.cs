@@ -353,7 +353,7 @@ namespace TorvoLin.Controleur
                                                     Math.Round(tVAFraction, 2, MidpointRounding.ToEven),
                                                     Math.Round(montantTVA, 2, MidpointRounding.ToEven),
                                                     Math.Round(totalHT + montantTVA, 2, MidpointRounding.ToEven),
-                                                    Math.Round(totalHT - valStockUnitaire * quantifier),
+                                                    Math.Round(totalHT - valStockUnitaire * quantifier, 2, MidpointRounding.ToEven),
                                                     valStockUnitaire,
                                                     1,
                                                     1

@@ -640,7 +640,7 @@ public class GPDatabaseService {
 							// The movement's value is the article's unit stock value negated. For
 							// example, 120.50 is recorded as -120.50, and an unparsable value is
 							// recorded as 0.
-							if (!CreerMouvementStock(idDepot, idClient, "FA", DateTime.Now, customerName, numInterventionPiece, codeArticle, quantStockOld, -1, QuantMvt, valStockUnitEuro * -1, DateTime.Now, nomSociete)) {
+							if (!CreerMouvementStock(idDepot, idClient, "FA", DateTime.Now, customerName, numPieceFa, codeArticle, quantStockOld, -1, QuantMvt, valStockUnitEuro * -1, DateTime.Now, nomSociete)) {
 								Logger.Info("Impossible de créer un mouvement stock");
 							}
 						}
