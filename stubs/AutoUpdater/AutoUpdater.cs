@@ -36,7 +36,7 @@ public static class AutoUpdater
         {
             var uri = new Uri(url);
             using var client = new FtpClient(uri.Host, credentials.UserName, credentials.Password, uri.Port);
-            client.Config.EncryptionMode = FtpEncryptionMode.Auto;
+            client.Config.EncryptionMode = FtpEncryptionMode.Explicit;
             client.Connect();
             if (!client.DownloadBytes(out byte[] content, Uri.UnescapeDataString(uri.AbsolutePath)))
                 return;

@@ -32,8 +32,9 @@ public class FtpFileOriginProcessor : OriginProcessor
         var port = int.TryParse(FtpConfigService.GetFtpPort(), out var parsedPort) ? parsedPort : 21;
 
         using var ftpClient = new FtpClient(host, username, password, port);
-        // Auto tries FTPS first and falls back to plain FTP when the server refuses TLS.
-        ftpClient.Config.EncryptionMode = FtpEncryptionMode.Auto;
+        // Explicit FTPS is required: a server that refuses TLS fails the connection instead of
+        // receiving the credentials in plain text.
+        ftpClient.Config.EncryptionMode = FtpEncryptionMode.Explicit;
         
        
         
@@ -47,9 +48,9 @@ public class FtpFileOriginProcessor : OriginProcessor
         // GetTempPath ends with a separator, so plain concatenation gives a valid path.
         string localFilePath = tempPath + tempFileName;
 
-        // Resume appends to a leftover temp file with the same name, so an older, different file
-        // of that name would corrupt the content.
-        var status = ftpClient.DownloadFile(localFilePath, endPath, FtpLocalExists.Resume, FtpVerify.None);
+        // Overwrite replaces a leftover temp file with the same name, so an older file never
+        // mixes with the new content.
+        var status = ftpClient.DownloadFile(localFilePath, endPath, FtpLocalExists.Overwrite, FtpVerify.None);
 
         if (status == FtpStatus.Success)
         {
