@@ -50,9 +50,9 @@ namespace TorvoLin.Controleur
             {
                 string protocol = string.Join(" ", arguments).Trim();
 
-                // The decoded text is lower-cased, so later matching and the dictionary lookup
-                // depend on ignore-case matching and ToUpper.
-                string? decodeUrl = HttpUtility.UrlDecode(protocol)?.Trim().ToLower();
+                // The decoded text keeps its case, so the FTP path reaches the controller as sent;
+                // the prefix and keyword are matched ignoring case, and the lookup uses ToUpper.
+                string? decodeUrl = HttpUtility.UrlDecode(protocol)?.Trim();
 
                 if (!string.IsNullOrWhiteSpace(decodeUrl))
                 {
