@@ -1,5 +1,6 @@
 using Microsoft.Data.Sqlite;
 using TorvoLin.Datas;
+using TorvoLin.Entities.GP;
 using TorvoLin.Exceptions;
 using TorvoLin.Lib;
 using TorvoLin.Models;
@@ -156,6 +157,17 @@ public class GPDatabaseServiceTests : IDisposable
     public void UnTechnicienInconnuNeDonneAucunDepot()
     {
         Assert.Throws<FormatException>(() => gp.GetIDDepotFromVendeur(-1));
+    }
+
+    [Fact]
+    public void UneValeurNonConvertibleEstIgnoreeAuMappage()
+    {
+        var piece = MapUtil.MapDictionaryToObject<TPieceVentePied>(new Dictionary<string, object>
+        {
+            ["CodeClient"] = "C42", ["AnneePaye"] = 70000, ["NomClient"] = "DURAND"
+        });
+
+        Assert.Equal((0, (short)0, "DURAND"), (piece.CodeClient, piece.AnneePaye, piece.NomClient));
     }
 
     [Fact]

@@ -25,7 +25,7 @@ public static class MapUtil
                     var convertedValue = Convert.ChangeType(value, property.PropertyType);
                     property.SetValue(obj, convertedValue);
                 }
-                catch (InvalidCastException)
+                catch (Exception ex) when (ex is InvalidCastException or FormatException or OverflowException)
                 {
                     Console.WriteLine("Impossible de convertir la valeur pour " + property.Name);
                 }
