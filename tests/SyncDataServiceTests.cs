@@ -1,5 +1,7 @@
+using System.Data.SQLite;
 using Microsoft.Data.Sqlite;
 using TorvoLin.Entities;
+using TorvoLin.Repositories;
 using TorvoLin.Services;
 using Xunit;
 
@@ -80,5 +82,19 @@ public class SyncDataServiceTests : IDisposable
         Assert.Equal(["POMPE01"], fresh.SecteursPieces.Select(e => e.ValOrigine));
         Assert.Equal(["Martin"], fresh.Vendeurs.Select(e => e.Nom_Zenremex));
         Assert.Equal(["Bernard"], fresh.Techniciens.Select(e => e.Nom_Zenremex));
+    }
+
+    [Fact]
+    public void LaBaseDeLogsExistanteEstGardee()
+    {
+        string logs = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".db");
+        var database = new SqLiteDatabase(logs);
+        database.CreateDbLogIfNotExist();
+        database.ExecuteNonQuery("INSERT INTO logs (timestamp, level, message) VALUES (@timestamp, @level, @message)",
+            [new SQLiteParameter("@timestamp", "2026-12-13 10:00:00"), new SQLiteParameter("@level", "INFO"), new SQLiteParameter("@message", "Début")]);
+        database.CreateDbLogIfNotExist();
+
+        Assert.Equal(1L, database.ExecuteScalar("SELECT COUNT(*) FROM logs"));
+        File.Delete(logs);
     }
 }

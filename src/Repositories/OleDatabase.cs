@@ -118,7 +118,7 @@ namespace TorvoLin.Repositories
 
                 // Each row becomes a dictionary keyed by column name. A query that returns two
                 // columns with the same name throws on Dictionary.Add.
-                OleDbDataReader reader = dbCommand.ExecuteReader();
+                using OleDbDataReader reader = dbCommand.ExecuteReader();
                 if (reader.HasRows)
                 {
                     while (reader.Read())

@@ -1,6 +1,7 @@
 using TorvoLin.Exceptions.Database;
 using System.Data;
 using System.Data.SQLite;
+using System.IO;
 
 namespace TorvoLin.Repositories
 {
@@ -16,14 +17,18 @@ namespace TorvoLin.Repositories
         public SqLiteDatabase(string connectionString) => this.connectionString = connectionString;
 
         /// <summary>
-        /// CreateFile always creates a new empty file, overwriting any existing database, despite
-        /// the method name. The logs table is then created on that empty file.
+        /// An existing file is kept as it is. Otherwise CreateFile makes a new empty file and the
+        /// logs table is created on it.
         /// </summary>
         public void CreateDbLogIfNotExist()
         {
+            if (File.Exists(connectionString))
+            {
+                return;
+            }
             SQLiteConnection.CreateFile(connectionString);
 
-            var con = new SQLiteConnection("Data Source=" + connectionString + ";Version=3;");
+            using var con = new SQLiteConnection("Data Source=" + connectionString + ";Version=3;");
             con.Open();
             using (SQLiteCommand cmd = con.CreateCommand())
             {
@@ -152,7 +157,7 @@ namespace TorvoLin.Repositories
                     cmd.Parameters.AddRange(parameters.ToArray());
                     cmd.Prepare();
                 }
-                var sqLiteDataReader = cmd.ExecuteReader();
+                using var sqLiteDataReader = cmd.ExecuteReader();
 
                 if (sqLiteDataReader.HasRows)
                 {
