@@ -14,13 +14,13 @@ public class EmailUtility
         bool sent = false;
         try
         {
-            MailMessage message = new MailMessage { From = new MailAddress(emailFrom) };
+            using MailMessage message = new MailMessage { From = new MailAddress(emailFrom) };
             message.To.Add(emailTo);
             message.Subject = subject;
             message.Body = body;
             message.IsBodyHtml = isBodyHtml;
 
-            SmtpClient client = new SmtpClient(smtpServer, smtpPort)
+            using SmtpClient client = new SmtpClient(smtpServer, smtpPort)
             {
                 Credentials = new NetworkCredential(userName, password),
                 EnableSsl = true

@@ -10,7 +10,7 @@ namespace TorvoLin.Lib
         /// </summary>
         public static bool PingTest()
         {
-            Ping ping = new Ping();
+            using Ping ping = new Ping();
             PingReply reply = ping.Send("8.8.8.8");
             if (reply.Status == IPStatus.Success)
             {

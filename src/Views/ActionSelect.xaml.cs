@@ -23,6 +23,7 @@ namespace TorvoLin.Views
             lesActions.Children.Clear();
             buttonList = new List<Button>();
             Title = title;
+            leLabel.Content = label;
 
             foreach (KeyValuePair<string, SolidColorBrush> leBouton in lesButtons)
             {

@@ -43,9 +43,9 @@ public partial class SetConfigDialog : Window
             return;
         }
 
-        int numPos = int.Parse(numPoste.Text);
-        // Zero is accepted; only negative numbers are rejected.
-        if (numPos < 0)
+        // Text that is not a whole number fitting an int is rejected like a negative number; zero
+        // is accepted.
+        if (!int.TryParse(numPoste.Text, out int numPos) || numPos < 0)
         {
             flyoutNumPoste.Content = "Merci de saisir un mot de passe valide";
             flyoutNumPoste.Show();
