@@ -455,7 +455,7 @@ public class GPDatabaseService {
         // A company name found in _exceptionStructureTable replaces the default column list, for
         // databases whose TPieceVenteLigne has a different set of columns. The name is matched in
         // lower case, and an empty or blank name keeps the default list.
-        if (nomSociete != null && nomSociete.Trim() != "" && _exceptionStructureTable.TryGetValue(nomSociete.ToLower(), out var tableOveride1) && tableOveride1 != null && tableOveride1.TryGetValue("TPieceVenteLigne", out var desiredColumns) && desiredColumns != null) {
+        if (nomSociete != null && nomSociete.Trim() != "" && _exceptionStructureTable.TryGetValue(nomSociete.ToLower(), out var tableOverride) && tableOverride != null && tableOverride.TryGetValue("TPieceVenteLigne", out var desiredColumns) && desiredColumns != null) {
             ligneRetTPieceVenteLigne = string.Join(",", desiredColumns);
         }
         // The column list is rewritten into the SELECT list by plain substring replacement.
@@ -476,7 +476,7 @@ public class GPDatabaseService {
         }
 
         // Re-assignation des lignes de la commande client à la pièce archivée
-        int executeNonQueryTurlututu = this._database.ExecuteNonQuery("UPDATE TPieceVenteLigne SET NumPiece = @arccNumPiece WHERE NumPiece = @ccNumPiece", [
+        int executeNonQueryLignesArchivees = this._database.ExecuteNonQuery("UPDATE TPieceVenteLigne SET NumPiece = @arccNumPiece WHERE NumPiece = @ccNumPiece", [
             new OleDbParameter("@arccNumPiece", OleDbType.LongVarChar, 100) { Value = numPieceIntArchive },
             new OleDbParameter("@ccNumPiece", OleDbType.LongVarChar, 100) { Value = numCommandeClient }
         ]);
@@ -489,7 +489,7 @@ public class GPDatabaseService {
             new OleDbParameter("@cc", OleDbType.LongVarChar, 100) { Value = numCommandeClient }
         ]);
 
-        if (executeNonQueryTurlututu < 1 || updateFinanceReturn < 1) {
+        if (executeNonQueryLignesArchivees < 1 || updateFinanceReturn < 1) {
             throw new MdbException("Impossible de mettre à jour les informations de création d'une facture");
         }
         // Les articles de la commande client qui font partie des stocks sont ré-incrémentés dans le stock théorique et décrémentés des commandes clients d'une unité
@@ -556,7 +556,7 @@ public class GPDatabaseService {
 		this._database.ExecuteNonQuery(
 			"INSERT INTO TPieceVenteLigne(IdLigne,NumPiece,Libelle) VALUES(1,@numFacture,@interventionDate)", FactureTextLine);
 
-		int executeNonUpdateNumCC = _paramRepository.IncrementDernNumFA(1);
+		int executeNonUpdateNumFA = _paramRepository.IncrementDernNumFA(1);
 		var filterArticle = this._database.ExecuteQuery("SELECT * FROM TPieceVenteLigne WHERE NumPiece = @NumPiece", [
 			new OleDbParameter(NumPieceParamStr, OleDbType.VarChar, 100) { Value = numInterventionPiece }
         ]);
@@ -581,7 +581,7 @@ public class GPDatabaseService {
 			IDictionary<string, object>? remarqueLigne = null;
 
 			string ligneRetTPieceVenteLigne = "IdLigne,NumPiece,IdDepot,Type,Trace,TraceComp,CodeArticle,CodeBarre,Quant,Libelle,PUnit,PUnitE,BrutHt,BrutHtE,TRem,RemLigne,RemLigneE,LigneHt,LigneHtE,CatComptable,TauxTva,TvaLigne,TvaLigneE,LigneTTC,LigneTTCE,Poids,Volume,S,ST,CC,CF,Taille,Coloris,UniteAchat,UniteVente,TypeGestion,Paquetage,DateLiv,ValStockUnit,ValStockUnitE,MargeF,MargeE,PrixPlancher,UT,CompoConsi,MouvStock,PxCatalogueUnitF,PxCatalogueUnitE,PxCatalogueF,PxCatalogueE,LibelleRemise,ValTechniqueE,CodeAffaire";
-			if (nomSociete != null && nomSociete.Trim() != "" && _exceptionStructureTable.TryGetValue(nomSociete.ToLower(), out var tableOveride1) && tableOveride1 != null && tableOveride1.TryGetValue("TPieceVenteLigne", out var desiredColumns) && desiredColumns != null) {
+			if (nomSociete != null && nomSociete.Trim() != "" && _exceptionStructureTable.TryGetValue(nomSociete.ToLower(), out var tableOverride) && tableOverride != null && tableOverride.TryGetValue("TPieceVenteLigne", out var desiredColumns) && desiredColumns != null) {
 				ligneRetTPieceVenteLigne = string.Join(",", desiredColumns);
 			}
 			// Here only IdLigne and NumPiece are replaced. IdDepot is copied from the source line,
@@ -724,7 +724,7 @@ public class GPDatabaseService {
 		// All writes must have succeeded: both header statements exactly one row, at least one
 		// line moved and one copied, and the FA counter raised. An intervention with no lines
 		// therefore always throws here.
-		if (executeNonQueryFactureTPieceVentePied != 1 || executeNonQueryTPieceVentePied != 1 || execureUpdateLigneIntToFaOrigine < 1 || executeNonUpdateNumCC != 1 || insertedLinesCount < 1) {
+		if (executeNonQueryFactureTPieceVentePied != 1 || executeNonQueryTPieceVentePied != 1 || execureUpdateLigneIntToFaOrigine < 1 || executeNonUpdateNumFA != 1 || insertedLinesCount < 1) {
 			throw new NonQueryRowNotChanged();
 		}
 
@@ -850,7 +850,7 @@ public class GPDatabaseService {
         // The default column list includes DateSaisie. An override list without it leaves
         // DateSaisie out of the insert, together with its parameter.
         string ligneMouv = "IdDepot,IdTiers,CodeMvt,DateMvt,NomTiers,NumPiece,CodeArticle,StockAvMvt,QuantMvt,StockApresMvt,ValeurMvtEuro,DepotOrigine,DateSaisie";
-        if (nomSociete != null && nomSociete.Trim() != "" && _exceptionStructureTable.TryGetValue(nomSociete.ToLower(), out var tableOveride1) && tableOveride1 != null && tableOveride1.TryGetValue("TMouvStock", out var desiredColumns) && desiredColumns != null) {
+        if (nomSociete != null && nomSociete.Trim() != "" && _exceptionStructureTable.TryGetValue(nomSociete.ToLower(), out var tableOverride) && tableOverride != null && tableOverride.TryGetValue("TMouvStock", out var desiredColumns) && desiredColumns != null) {
             ligneMouv = string.Join(",", desiredColumns);
         }
         // Column names become parameter names by substring replacement, so the VALUES list keeps
@@ -1360,7 +1360,7 @@ public class GPDatabaseService {
                         new OleDbParameter(CodeClientParamStr, OleDbType.Integer) { Value = idClient }
                     ])?.ToString();
         // A blank result becomes null, so null is the only "not found" value.
-        if (ret != null && ret.ToString().Trim() == "") ret = null;// On vérifie que le string renvoyé n'est pas vide (si aucun résultat)
+        if (ret != null && ret.Trim() == "") ret = null;// On vérifie que le string renvoyé n'est pas vide (si aucun résultat)
         return ret;
     }
 
@@ -1374,7 +1374,7 @@ public class GPDatabaseService {
                         new OleDbParameter(CodeClientParamStr, OleDbType.Integer) { Value = idClient }
                     ])?.ToString();
         // Unlike the CC lookup, a blank result becomes "" rather than null.
-        if (ret != null && ret.ToString().Trim() == "") ret = "";// On remplace une chaîne composée d'espaces par une chaîne vide
+        if (ret != null && ret.Trim() == "") ret = "";// On remplace une chaîne composée d'espaces par une chaîne vide
         return ret;
     }
 
