@@ -44,7 +44,7 @@ namespace TorvoLin.Controleur
 
         public IActionController GetActionController()
         {
-            object? unexpectedController = null;
+            object? actionController = null;
 
             if (arguments.Length > 1)
             {
@@ -69,30 +69,30 @@ namespace TorvoLin.Controleur
 
                 // The keyword must start the text after the prefix is stripped; for example
                 // "insert /dir/file" leaves "/dir/file" as ftpPath.
-                Regex ptclhandleRegt = new("^(INSERT|FACTURE)", RegexOptions.IgnoreCase);
+                Regex protocolHandleReg = new("^(INSERT|FACTURE)", RegexOptions.IgnoreCase);
 
                 protocol = protocol.Trim();
 
-                if (ptclhandleRegt.IsMatch(protocol))
+                if (protocolHandleReg.IsMatch(protocol))
                 {
-                    var handle = ptclhandleRegt.Match(protocol).Value;
+                    var handle = protocolHandleReg.Match(protocol).Value;
                     Regex handleReg = new(Regex.Escape(handle));
                     protocol = handleReg.Replace(protocol, "", 1).Trim();
 
                     // The controller type must have a public constructor that takes one string.
-                    unexpectedController = Activator.CreateInstance(EXPECTEDACTIONS[handle.ToUpper()], protocol);
+                    actionController = Activator.CreateInstance(EXPECTEDACTIONS[handle.ToUpper()], protocol);
                 }
             }
 
             // Any case with no recognised action falls back to DefaultController, so this method
             // never returns null.
-            if (unexpectedController is not IActionController)
+            if (actionController is not IActionController)
             {
                 Logger.Error("Impossible de trouver le contrôleur pour l'action transmise depuis l'application source.");
-                unexpectedController = new DefaultController();
+                actionController = new DefaultController();
             }
 
-            return (IActionController)unexpectedController;
+            return (IActionController)actionController;
         }
     }
 }

@@ -21,7 +21,7 @@ namespace TorvoLin.Controleur;
 /// Turns each client entry of the model into a GP intervention and invoice; returns the init result
 /// followed by one result per client, so one failing client never stops the others.
 /// </summary>
-public class ArchiveController(string idCommande) : ActionController(idCommande)
+public class ArchiveController(string ftpPath) : ActionController(ftpPath)
 {
     private static readonly NLog.Logger Logger = NLog.LogManager.GetCurrentClassLogger();
     public override ICollection<ActionResult> DoAction()

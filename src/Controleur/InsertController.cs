@@ -17,7 +17,7 @@ namespace TorvoLin.Controleur
 
         private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
 
-        public InsertController(string directContent): base(directContent)
+        public InsertController(string ftpPath): base(ftpPath)
         {
         }
 
@@ -222,7 +222,7 @@ namespace TorvoLin.Controleur
                                         // lines, so an order with no lines creates an address and
                                         // nothing else.
                                         string numeroPiece = gpDatabaseService.CreerNumPiece(Settings.Default.NumPoste, TypePiece.CC);
-                                        decimal montantHTCommande = 0, montantHTLignes = 0, totalTVA = 0, totalHTLigne = 0, totalTVALigne = 0, benefice = 0, tauxTVaAvg;
+                                        decimal montantHTCommande = 0, montantHTLignes = 0, totalTVA = 0, totalTVALignes = 0, totalTTCLignes = 0, benefice = 0, tauxTVaAvg;
                                         int nombreLigne = 1;
                                         int idCommandSecteur = 0;
 
@@ -271,7 +271,7 @@ namespace TorvoLin.Controleur
                                             string libelle = l.libelle == null ? "" : l.libelle.Trim();
                                             // A line with no article code is booked as "DIVERS".
                                             string codeArticle = string.IsNullOrEmpty(l.codearticle) ? "DIVERS" : l.codearticle.Trim();
-                                            int quantifier = 0;
+                                            int quantite = 0;
 
                                             // An unknown code is replaced by the user's choice,
                                             // and a cancelled dialog gives an empty code.
@@ -321,7 +321,7 @@ namespace TorvoLin.Controleur
                                                 throw new FormatException();
                                             }
 
-                                            if (!int.TryParse(l.quantite, out quantifier))
+                                            if (!int.TryParse(l.quantite, out quantite))
                                             {
                                                 throw new FormatException();
                                             }
@@ -334,26 +334,26 @@ namespace TorvoLin.Controleur
                                             //Calcul sur les montants
                                             montantHTLignes += totalHT;
                                             montantHTCommande += totalHT;
-                                            // Despite its name, totalTVALigne adds up the amounts
+                                            // totalTTCLignes adds up the amounts
                                             // including tax, for example 100 + 20 = 120.
-                                            totalTVALigne += totalHT + montantTVA;
-                                            benefice += totalHT - valStockUnitaire * quantifier;
+                                            totalTTCLignes += totalHT + montantTVA;
+                                            benefice += totalHT - valStockUnitaire * quantite;
 
                                             gpDatabaseService.CreerUneLigne(
                                                     nombreLigne,
                                                     numeroPiece,
                                                     "Art",
                                                     codeArticle,
-                                                    quantifier,
+                                                    quantite,
                                                     libelle,
-                                                    quantifier == 0 ? 0 : Math.Round(totalHT / quantifier, 2, MidpointRounding.ToEven),
+                                                    quantite == 0 ? 0 : Math.Round(totalHT / quantite, 2, MidpointRounding.ToEven),
                                                     totalHT,
                                                     totalHT,
                                                     gpDatabaseService.GetIdCatComptableByTaux(Math.Round(tVAFraction, 2, MidpointRounding.ToEven)),
                                                     Math.Round(tVAFraction, 2, MidpointRounding.ToEven),
                                                     Math.Round(montantTVA, 2, MidpointRounding.ToEven),
                                                     Math.Round(totalHT + montantTVA, 2, MidpointRounding.ToEven),
-                                                    Math.Round(totalHT - valStockUnitaire * quantifier, 2, MidpointRounding.ToEven),
+                                                    Math.Round(totalHT - valStockUnitaire * quantite, 2, MidpointRounding.ToEven),
                                                     valStockUnitaire,
                                                     1,
                                                     1
@@ -362,12 +362,12 @@ namespace TorvoLin.Controleur
                                             nombreLigne++;
                                         }
 
-                                        // Despite its name, totalHTLigne holds the total VAT, for
+                                        // totalTVALignes holds the total VAT, for
                                         // example 120 - 100 = 20.
-                                        totalHTLigne = totalTVALigne - montantHTLignes;
+                                        totalTVALignes = totalTTCLignes - montantHTLignes;
                                         // The average rate is the total VAT over the total
                                         // excluding tax, for example 20 / 100 * 100 = 20.00.
-                                        tauxTVaAvg = montantHTLignes == 0 ? 0 : Math.Round(totalHTLigne / montantHTLignes * 100, 2, MidpointRounding.ToEven);
+                                        tauxTVaAvg = montantHTLignes == 0 ? 0 : Math.Round(totalTVALignes / montantHTLignes * 100, 2, MidpointRounding.ToEven);
 
                                         // The date must match the French format exactly, and an
                                         // invalid date aborts the whole client after its lines
@@ -382,7 +382,7 @@ namespace TorvoLin.Controleur
                                             "", TextUtil.RemoveAccentAndDiatrics((cl.nom.Trim() + " " + cl.prenom.Trim()).ToUpper()),
                                             cl.adresse, cl.codepostal, cl.ville, cl.pays,
                                             nom, adress, codePostal, ville, pays, dateCreation,
-                                            montantHTCommande, montantHTLignes, totalHTLigne, totalTVALigne, totalTVA,
+                                            montantHTCommande, montantHTLignes, totalTVALignes, totalTTCLignes, totalTVA,
                                             co.commentaires?.Trim() ?? "", DateTime.Now, DateTime.Now,
                                             gpDatabaseService.GetCodeJourn()?.Trim() ?? "", gpDatabaseService.GetCodeComptableClient(cli.GPComId)?.Trim() ?? throw new Exceptions.DOException("Impossible de récupérer le code comptable du nouveau client ! " + cli.GPComId.ToString()), benefice, idAdresseLivraison_gpcom,
                                             tauxTVaAvg, idCommandSecteur, co.financement);
