@@ -11,13 +11,13 @@ namespace TorvoLin.Repositories
     /// and each commits on its own.
     /// </summary>
     [SupportedOSPlatform("windows")]
-    public class OleDatabase(string oledDbDatabase) : IDatabase
+    public class OleDatabase(string oleDbDatabase) : IDatabase
     {
         /// <summary>
         /// The database path is wrapped in double quotes so paths with spaces or semicolons stay
         /// one Data Source value. The ACE OLE DB provider must be installed.
         /// </summary>
-        private readonly string connectionString = @"Provider=Microsoft.ACE.OLEDB.12.0;Data Source=""" + oledDbDatabase + @"""";
+        private readonly string connectionString = @"Provider=Microsoft.ACE.OLEDB.12.0;Data Source=""" + oleDbDatabase + @"""";
         protected OleDbTransaction dbTransaction;
         protected OleDbConnection dbConnection;
         public int ExecuteNonQuery(string query, ICollection<IDbDataParameter> parameters = null)
@@ -43,13 +43,13 @@ namespace TorvoLin.Repositories
             {
                 using OleDbConnection notransactionCon = new(connectionString);
                 notransactionCon.Open();
-                using OleDbCommand dbCommand2 = new(query, notransactionCon);
+                using OleDbCommand dbCommand = new(query, notransactionCon);
                 if (parameters != null)
                 {
-                    dbCommand2.Parameters.AddRange(parameters.ToArray());
-                    dbCommand2.Prepare();
+                    dbCommand.Parameters.AddRange(parameters.ToArray());
+                    dbCommand.Prepare();
                 }
-                rowCount = dbCommand2.ExecuteNonQuery();
+                rowCount = dbCommand.ExecuteNonQuery();
             }
 
             return rowCount;
@@ -87,14 +87,14 @@ namespace TorvoLin.Repositories
             {
                 using OleDbConnection notransactionCon = new(connectionString);
                 notransactionCon.Open();
-                using OleDbCommand dbCommand2 = new(query, notransactionCon);
+                using OleDbCommand dbCommand = new(query, notransactionCon);
                 if (parameters != null)
                 {
-                    dbCommand2.Parameters.AddRange(parameters.ToArray());
-                    dbCommand2.Prepare();
+                    dbCommand.Parameters.AddRange(parameters.ToArray());
+                    dbCommand.Prepare();
                 }
 
-                obj = dbCommand2.ExecuteScalar();
+                obj = dbCommand.ExecuteScalar();
             }
 
             return obj;
@@ -137,26 +137,26 @@ namespace TorvoLin.Repositories
             {
                 using OleDbConnection notransactionCon = new(connectionString);
                 notransactionCon.Open();
-                using OleDbCommand dbCommand2 = notransactionCon.CreateCommand();
-                dbCommand2.CommandText = query;
+                using OleDbCommand dbCommand = notransactionCon.CreateCommand();
+                dbCommand.CommandText = query;
                 if (parameters != null)
                 {
-                    dbCommand2.Parameters.AddRange(parameters.ToArray());
-                    dbCommand2.Prepare();
+                    dbCommand.Parameters.AddRange(parameters.ToArray());
+                    dbCommand.Prepare();
                 }
 
-                OleDbDataReader reader2 = dbCommand2.ExecuteReader();
-                if (reader2.HasRows)
+                OleDbDataReader reader = dbCommand.ExecuteReader();
+                if (reader.HasRows)
                 {
-                    while (reader2.Read())
+                    while (reader.Read())
                     {
-                        Dictionary<string, object> dictionary2 = [];
-                        for (int j = 0; j < reader2.FieldCount; j++)
+                        Dictionary<string, object> dictionary = [];
+                        for (int i = 0; i < reader.FieldCount; i++)
                         {
-                            dictionary2.Add(reader2.GetName(j), reader2.GetValue(j));
+                            dictionary.Add(reader.GetName(i), reader.GetValue(i));
                         }
 
-                        result.Add(dictionary2);
+                        result.Add(dictionary);
                     }
                 }
             }
