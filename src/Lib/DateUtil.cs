@@ -74,10 +74,10 @@ public static class DateUtil
     public static DateTime GetLastSundayOfMonth(int year, int month)
     {
         // Créer une date pour le premier jour du mois
-        DateTime firstDayOfNextMonth = new DateTime(year, month, 1);
+        DateTime firstDayOfMonth = new DateTime(year, month, 1);
 
         // Obtenir le dernier jour du mois actuel
-        DateTime lastDayOfMonth = firstDayOfNextMonth.AddDays(DateTime.DaysInMonth(year, month) - 1);
+        DateTime lastDayOfMonth = firstDayOfMonth.AddDays(DateTime.DaysInMonth(year, month) - 1);
 
         // Reculer jusqu'à ce que nous atteignions un dimanche
         while (lastDayOfMonth.DayOfWeek != DayOfWeek.Sunday)
