@@ -6,10 +6,10 @@ namespace TorvoLin.Views
 {
     public partial class MainWindow : Window
     {
-        private readonly ViewModels.MainWindowViewModel _mainWindowView;
-        public MainWindow(ViewModels.MainWindowViewModel mainWindowView)
+        private readonly ViewModels.MainWindowViewModel _mainWindowViewModel;
+        public MainWindow(ViewModels.MainWindowViewModel mainWindowViewModel)
         {
-            _mainWindowView = mainWindowView;
+            _mainWindowViewModel = mainWindowViewModel;
             InitializeComponent();
         }
 
@@ -32,7 +32,7 @@ namespace TorvoLin.Views
             // The two-second pause keeps the splash and progress bar visible before the process
             // starts.
             await Task.Delay(2000);
-            _mainWindowView.StartProcess();
+            _mainWindowViewModel.StartProcess();
             Close();
         }
     }

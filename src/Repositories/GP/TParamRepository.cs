@@ -37,14 +37,14 @@ namespace TorvoLin.Repositories.GP
         public int DernierNumFacture() => int.TryParse(_database.ExecuteScalar("SELECT DernNumFA FROM TParam")?.ToString(), out int ret) ? ret : throw new FormatException();
 
         /// <summary>
-        /// Adds newNum to the stored counter rather than setting it: with DernNumCC at 120, passing
+        /// Adds increment to the stored counter: with DernNumCC at 120, passing
         /// 3 stores 123. The UPDATE has no WHERE, so every TParam row changes and the return value
         /// is the affected row count.
         /// </summary>
-        public int IncrementDernNumCC(int newNum) => _database.ExecuteNonQuery($"UPDATE TParam SET DernNumCC = DernNumCC + {newNum}");
+        public int IncrementDernNumCC(int increment) => _database.ExecuteNonQuery($"UPDATE TParam SET DernNumCC = DernNumCC + {increment}");
 
-        public int IncrementDernNumIN(int newNum) => _database.ExecuteNonQuery($"UPDATE TParam SET DernNumIN = DernNumIN + {newNum}");
+        public int IncrementDernNumIN(int increment) => _database.ExecuteNonQuery($"UPDATE TParam SET DernNumIN = DernNumIN + {increment}");
 
-        public int IncrementDernNumFA(int newNum) => _database.ExecuteNonQuery($"UPDATE TParam SET DernNumFA = DernNumFA + {newNum}");
+        public int IncrementDernNumFA(int increment) => _database.ExecuteNonQuery($"UPDATE TParam SET DernNumFA = DernNumFA + {increment}");
     }
 }
