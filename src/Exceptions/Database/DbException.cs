@@ -1,4 +1,3 @@
-using FluentFTP.Helpers;
 
 namespace TorvoLin.Exceptions.Database;
 

@@ -1,6 +1,5 @@
 using TorvoLin.Datas;
 using TorvoLin.Lib;
-using FluentFTP.Helpers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -36,7 +35,7 @@ public class JsonDataProcessor : DataProcessor
     /// </summary>
     public override string TranslateIntoSpecificPath(string[] path)
     {
-        var jsonPath = path.Join(".");
+        var jsonPath = string.Join(".", path);
         jsonPath = "$." + jsonPath;
 
         return jsonPath;

@@ -1,7 +1,6 @@
 using System.IO;
 using TorvoLin.Datas;
 using TorvoLin.Lib;
-using FluentFTP.Helpers;
 using System.Xml;
 using System.Xml.Serialization;
 
