@@ -105,7 +105,7 @@ public partial class App : Application
                 Headers =
                 {
                     new MethodCallParameter("Content-Type", "application/json"),
-                    new MethodCallParameter("X-API-Key", apiKey.ToString().Trim())
+                    new MethodCallParameter("X-API-Key", apiKey.Trim())
                 }
             };
 

@@ -15,9 +15,9 @@ public static class TextUtil
     {
         string ret;
 
-        if (attendu != null && attendu.ToString().Trim() != "")
+        if (attendu != null && attendu.Trim() != "")
         {
-            ret = attendu.ToString();
+            ret = attendu;
         }
         else
         {

@@ -1458,7 +1458,7 @@ public class GPDatabaseService {
             Logger.Error("Impossible de convertir le résultat de la requête depuis la base de données GPCom");
             res = 0;
         }
-        return res > 0 ? true : false;
+        return res > 0;
     }
 
 	/// <summary>
@@ -1496,7 +1496,7 @@ public class GPDatabaseService {
             Logger.Error("Impossible de convertir le résultat de la requête depuis la base de données GPCom");
             res = 0;
         }
-        return res > 0 ? true : false;
+        return res > 0;
     }
 
     /// <summary>

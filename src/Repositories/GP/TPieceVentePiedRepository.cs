@@ -63,7 +63,7 @@ namespace TorvoLin.Repositories.GP
         /// </summary>
         static TPieceVentePied MapFromDataRow(IDictionary<string, object> row)
         {
-            return MapUtil.MapDictionaryToObject<TPieceVentePied>(row); ;
+            return MapUtil.MapDictionaryToObject<TPieceVentePied>(row);
         }
     }
 }
